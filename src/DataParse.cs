@@ -1,0 +1,81 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+
+
+public class DataParse : MonoBehaviour
+{
+    private List<GroupLevelData> groups = new List<GroupLevelData>();
+    private void Start()
+    {
+        Load(Application.dataPath + "/Resources/level.txt");
+    }
+    private void Update()
+    {
+
+    }
+    private bool Load(string fileName)
+    {
+        Debug.Log("fileName - " + fileName);
+        List<LevelModel> items = new List<LevelModel>();
+
+        int index = 1;
+
+        try
+        {
+            string line;
+            // Create new StreamReader instance with the given file name
+            using (StreamReader theReader = new StreamReader(fileName, System.Text.Encoding.Default))
+            {
+                var title = string.Empty;
+
+                // While there's still something to read
+                do
+                {
+                    line = theReader.ReadLine();
+                    if (line != null && line.Trim() != string.Empty)
+                    {
+                        // Any line containing the marker is taken as a title and applies to every
+                        // following content line until the next marker line.
+                        if (line.Contains("//"))
+                            title = line;
+                        else
+                        {
+                            var model = new LevelModel(title, line);
+                            // Any change of major number, up or down, closes the current group
+                            // under the old index.
+                            if (model.index.major != index)
+                            {
+                                groups.Add(new GroupLevelData(index, items));
+
+                                index = model.index.major;
+                                items = new List<LevelModel>();
+                            }
+                            items.Add(model);
+                        }
+                    }
+
+                    // Runs on every loop pass, so the file is rewritten per line; only the items
+                    // gathered since the last group change are written, under index 6.
+                    var group = new GroupLevelData(6, items);
+
+                    var json = JsonUtility.ToJson(group);
+
+                    System.IO.File.WriteAllText(Application.dataPath + "/Resources/DataGame", json);
+                } while (line != null);
+
+                theReader.Close();
+
+                return true;
+            }
+        }
+        catch (Exception e)
+        {
+            // On any read or write error the message is printed and false is returned.
+            Console.WriteLine("{0}\n", e.Message);
+            return false;
+        }
+    }
+
+}
