@@ -36,6 +36,7 @@ public class CDataManager : CSingleton<CDataManager>
         }
 
         LoadData();
+        StartCoroutine(GetJsonGameData("DataGame"));
         // Runs on every start, so a video allowance that has expired since the last session is
         // refilled before CGameManager caches the count.
         CheckTimeVideo();

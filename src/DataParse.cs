@@ -39,7 +39,7 @@ public class DataParse : MonoBehaviour
                         // Any line containing the marker is taken as a title and applies to every
                         // following content line until the next marker line.
                         if (line.Contains("//"))
-                            title = line;
+                            title = line.Replace("// level ", string.Empty).Replace("//level ", string.Empty);
                         else
                         {
                             var model = new LevelModel(title, line);

@@ -122,6 +122,14 @@ public class EquaitonController : PuzzleController {
 		return new List<ItemHelpModel>{new ItemHelpModel(CheckEqual(),"Correct Equation.")};
 	}
 	public override void GetHint() {
+		switch(Condition.type) {
+		case ConditionType.Add:
+			ResolvedAddHint(1,Condition.num1,GetCanAddLines());break;
+		case ConditionType.Remove:
+			ResolvedRemoveHint(1,Condition.num1,GetCanRemoveLines());break;
+		case ConditionType.Move:
+			ResolvedMoveHint(1,Condition.num1,GetCanRemoveLines(),false);break;
+		}
 	}
 	/// <summary>
 	/// Depth-first search over removing max sticks from lines. Returns 1 on the first combination

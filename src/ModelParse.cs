@@ -176,9 +176,7 @@ public class TriangleParse
                 helpNumber = j / 2;
                 if (j % 2 == 0)
                 {
-                    // This bounds check leaves out i while the read adds it, so for larger i the
-                    // read can go past the end.
-                    if ((row + 1) * 2 * j + (row * 2 + 1) * helpNumber + row < matrix.Length)
+                    if (i + (row + 1) * 2 * j + (row * 2 + 1) * helpNumber + row < matrix.Length)
                         this.rows[i, j] = int.Parse(matrix.Substring(i + (row + 1) * 2 * j + (row * 2 + 1) * helpNumber + row, 1));
                     else
                         this.rows[i, j] = 0;

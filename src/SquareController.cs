@@ -605,6 +605,17 @@ public class SquareController : PuzzleController
 
 	public override void GetHint ()
 	{
+		switch (Condition.type) {
+		case ConditionType.Add:
+			ResolvedAddHint (1, Condition.num1, GetCanAddLines ());
+			break;
+		case ConditionType.Remove:
+			ResolvedRemoveHint (1, Condition.num1, GetCanRemoveLines ());
+			break;
+		case ConditionType.Move:
+			ResolvedMoveHint (1, Condition.num1, GetCanRemoveLines (), false);
+			break;
+		}
 	}
 
 	/// <summary>

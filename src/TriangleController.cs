@@ -815,6 +815,18 @@ public class TriangleController : PuzzleController
 
     public override void GetHint()
     {
+        switch (Condition.type)
+        {
+            case ConditionType.Add:
+                ResolvedAddHint(1, Condition.num1, GetCanAddLines());
+                break;
+            case ConditionType.Remove:
+                ResolvedRemoveHint(1, Condition.num1, GetCanRemoveLines());
+                break;
+            case ConditionType.Move:
+                ResolvedMoveHint(1, Condition.num1, GetCanRemoveLines(), false);
+                break;
+        }
     }
 
     /// <summary>
@@ -1068,12 +1080,11 @@ public class TriangleController : PuzzleController
                 }
             }
         }
-        int delta = Mathf.Min(lineCols.GetLength(0), lineCols.GetLength(1));
+        // Every lineRows column holds 2·delta codes, delta being the lineCols row count.
+        int delta = lineCols.GetLength(0);
         string str = string.Empty;
         for (int i = 0; i < lineRows.GetLength(1); i++)
         {
-            // Assumes every lineRows column gives exactly 2·delta codes. A different length would
-            // make Substring take the wrong slice or throw.
             str = textRow.Substring(i * 2 * delta, 2 * delta);
             text = text.Insert((delta - 1) * (i + 1) + (i + 1) / 2 + i * delta * 2, str);
         }

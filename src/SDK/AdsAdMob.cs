@@ -7,8 +7,8 @@ using System.Collections;
 namespace SDK
 {
     /// <summary>
-    /// AdMob network wrapper; only interstitials load and show here, and reward video is never
-    /// ready.
+    /// AdMob network wrapper; banners and interstitials load and show here, and reward video is
+    /// never ready.
     /// </summary>
     public class AdsAdMob : IAds
     {
@@ -71,7 +71,7 @@ namespace SDK
         }
 
         public override bool IsLoadedBanner() {
-            // Always reports ready, even though no banner is ever created.
+            // Always reports ready; Show does nothing until the banner exists.
             return true;
         }
 
@@ -94,6 +94,7 @@ namespace SDK
         {
             ID = IAds.TypeID.Admob;
             data = SDKManager.Instance.Data.Model.AdsModel.Admob;
+            RequestBanner();
             RequestInterstitial();
         }
 

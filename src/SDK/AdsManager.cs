@@ -72,6 +72,7 @@ namespace SDK
                 unityAds = GetComponent<AdsUnity>();
                 unityAds.Init();
             }
+            ShowBanner();
         }
         public void ShowBanner()
         {
