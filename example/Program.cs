@@ -17,7 +17,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-static class Program
+public static class Program
 {
     static int Main(string[] args)
     {
@@ -49,7 +49,7 @@ static class Program
         return 0;
     }
 
-    static void Run(string line)
+    public static void Run(string line)
     {
         int space = line.IndexOf(' ');
         string command = space < 0 ? line : line.Substring(0, space);

@@ -8,7 +8,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-static class Scenes
+public static class Scenes
 {
     /// <summary>The root objects of the scene loaded last (what `show` prints and `tap` searches).</summary>
     public static readonly List<GameObject> Roots = new List<GameObject>();
