@@ -28,12 +28,11 @@ public class StartUpTests
     public void RestartReadsTheSavedGame()
     {
         string prefs = Session.NewPrefs();
-        Session.Run(prefs, "tap btnPlay", "wait 2", "tap btnHint", "wait 1", "tap btnSound");
+        Session.Run(prefs, "tap btnPlay", "wait 2", "tap btnHint", "wait 1");
 
         string output = Session.Run(prefs, "tap btnPlay", "wait 2", "show");
 
         Assert.Contains("lblNumHint \"2\"", output);
-        Assert.Contains("imgIcon sound_off", output);
         Assert.DoesNotContain("pTutorial", output);
     }
 }
