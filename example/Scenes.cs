@@ -124,6 +124,15 @@ public static class Scenes
         return go;
     }
 
+    /// <summary>Starts a scene's roots: a Canvas and the EventSystem that gates taps.</summary>
+    static EventSystem NewScene(out GameObject canvas)
+    {
+        Roots.Clear();
+        canvas = SceneRoot("Canvas");
+        canvas.AddComponent<Canvas>();
+        return SceneRoot("EventSystem").AddComponent<EventSystem>();
+    }
+
     static void ActivateRoots()
     {
         foreach (var go in Roots.ToArray()) go.SetActive(true);
@@ -254,10 +263,8 @@ public static class Scenes
 
     static void BuildMenu()
     {
-        Roots.Clear();
-        var canvas = SceneRoot("Canvas");
-        canvas.AddComponent<Canvas>();
-        var events = SceneRoot("EventSystem").AddComponent<EventSystem>();
+        GameObject canvas;
+        var events = NewScene(out canvas);
 
         var go = Node(canvas.transform, "pMenu");   // renamed MENU_CONTAINER by SceneMenu
         var m = go.transform;
@@ -296,10 +303,8 @@ public static class Scenes
 
     static void BuildMain()
     {
-        Roots.Clear();
-        var canvas = SceneRoot("Canvas");
-        canvas.AddComponent<Canvas>();
-        var events = SceneRoot("EventSystem").AddComponent<EventSystem>();
+        GameObject canvas;
+        var events = NewScene(out canvas);
 
         var go = Node(canvas.transform, "pContainer");   // renamed CONTAINER_CONTROLLER by its script
         var t = go.transform;

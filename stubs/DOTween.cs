@@ -280,13 +280,13 @@ namespace DG.Tweening
         public static Tweener DOScale(this Transform t, Vector3 end, float duration)
         {
             Vector3 start = Vector3.zero;
-            return new Tweener(t, duration, () => start = t.localScale, p => t.localScale = Lerp(start, end, p));
+            return new Tweener(t, duration, () => start = t.localScale, p => t.localScale = Vector3.Lerp(start, end, p));
         }
 
         public static Tweener DOMove(this Transform t, Vector3 end, float duration)
         {
             Vector3 start = Vector3.zero;
-            return new Tweener(t, duration, () => start = t.position, p => t.position = Lerp(start, end, p));
+            return new Tweener(t, duration, () => start = t.position, p => t.position = Vector3.Lerp(start, end, p));
         }
 
         public static Tweener DOLocalMoveX(this Transform t, float end, float duration)
@@ -334,11 +334,6 @@ namespace DG.Tweening
         public static int DOKill(this Transform t, bool complete = false)
         {
             return DOTween.Kill(t, complete);
-        }
-
-        static Vector3 Lerp(Vector3 a, Vector3 b, float p)
-        {
-            return new Vector3(a.x + (b.x - a.x) * p, a.y + (b.y - a.y) * p, a.z + (b.z - a.z) * p);
         }
 
         // Signed angle from a to b the short way round, in -180..180.

@@ -40,8 +40,6 @@ namespace UnityEngine
         public static event Action<float> FrameTick;
         public static bool Online { get; set; } = true;
         public static float GameTime { get; private set; }
-        /// <summary>Exceptions thrown by the scripts during lifecycle calls and coroutines, printed as Unity logs them.</summary>
-        public static int ExceptionCount { get; private set; }
 
         public static string PersistentDataPath
         {
@@ -153,7 +151,6 @@ namespace UnityEngine
 
         internal static void Report(Exception e)
         {
-            ExceptionCount++;
             Console.WriteLine("[exception] " + e);
         }
 
@@ -333,12 +330,12 @@ namespace UnityEngine
                 {
                     if (f.IsInitOnly || f.IsNotSerialized) continue;
                     if (!engineType && !f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    f.SetValue(to, Remap(f.GetValue(from), f.FieldType, map));
+                    f.SetValue(to, Remap(f.GetValue(from), map));
                 }
             }
         }
 
-        static object Remap(object value, Type type, Dictionary<Object, Object> map)
+        static object Remap(object value, Dictionary<Object, Object> map)
         {
             var obj = value as Object;
             if (obj != null) { Object m; return map.TryGetValue(obj, out m) ? m : value; }
@@ -347,7 +344,7 @@ namespace UnityEngine
             if (array != null)
             {
                 var copy = (Array)array.Clone();
-                for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), null, map), i);
+                for (int i = 0; i < copy.Length; i++) copy.SetValue(Remap(copy.GetValue(i), map), i);
                 return copy;
             }
             return value;

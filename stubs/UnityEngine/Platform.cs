@@ -241,17 +241,14 @@ namespace UnityEngine
             }
             WriteInt(s, (int)~crc);
         }
-
-        internal void Resize(int w, int h) { width = w; height = h; }
     }
 
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
         {
-            return new Sprite { texture = texture, rect = rect, name = texture.name };
+            return new Sprite { texture = texture, name = texture.name };
         }
     }
 
