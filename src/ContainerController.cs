@@ -497,6 +497,8 @@ public class ContainerController : MonoBehaviour
 		AnimationTransition(true);
 
 		lblLevel.gameObject.SetActive(true);
+		// The win already moved CurLevel on and saved it; the replayed level is the one before.
+		CGameManager.Instance.CurLevel--;
 		
 		if (pMap != null && pMap.GetComponent<MapController>())
 			pMap.GetComponent<MapController>()
@@ -532,6 +534,7 @@ public class ContainerController : MonoBehaviour
 	public void IncreaseHint()
 	{
 		CGameManager.Instance.CurHint += 1;
+		CDataManager.Instance.SetCurHint(CGameManager.Instance.CurHint);
 		SetHintText();
 
 		// Keeps the shop's own hint count in step while the shop is visible.

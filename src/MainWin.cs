@@ -187,6 +187,7 @@ public class MainWin : MonoBehaviour {
 
 		// Hints are added before the animation, so they count even if the screen closes early.
 		CSingleton<CGameManager>.Instance.CurHint += result;
+		CSingleton<CDataManager>.Instance.SetCurHint (CSingleton<CGameManager>.Instance.CurHint);
 		lblHint.text = result.ToString ();
 
 		imgIconHint.transform.localScale = Vector3.one * 0.6f;

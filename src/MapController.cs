@@ -240,6 +240,8 @@ public class MapController : MonoBehaviour {
 				child.Reset ();
 			}
 		}
+		// Lifts the lock set when the move limit was reached.
+		puzzle.GetComponent<PuzzleController> ().OnHanleHelpTrigger ();
 	}
 	#endregion
 }

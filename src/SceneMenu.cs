@@ -157,6 +157,7 @@ public class SceneMenu : MonoBehaviour
     public void IncreaseHint()
     {
         CSingleton<CGameManager>.Instance.CurHint += 1;
+        CSingleton<CDataManager>.Instance.SetCurHint(CSingleton<CGameManager>.Instance.CurHint);
         // The shop's own count is refreshed only while it is visible.
         if (pShop.activeSelf && pShop.GetComponent<ShopBuy>())
             pShop.GetComponent<ShopBuy>().IncreaseHint();

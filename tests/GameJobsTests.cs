@@ -111,10 +111,11 @@ public class GameJobsTests
     {
         string next = Session.Fresh(Play, SolveLevel1, "tap pWin/pContain/btnShare", "wait 1",
             "tap pWin/pContain/btnPlay", "wait 2", "show");
-        // Level 2 "3-1=4", add 1: the minus's missing stick makes it a plus.
-        var s = Screens(Session.Run(At(2), Play, "tap pVeA/EXPRESSION/img0", "wait 3",
-            "tap pWin/pContain/btnReset", "wait 2", "show",
-            "tap pVeA/EXPRESSION/img0", "wait 3", "tap pWin/pContain/btnHome", "wait 1", "show"));
+        // Level 2 "3-1=4", add 1: the minus's missing stick makes it a plus. Replay goes back to level 2 itself.
+        string replay = At(2);
+        var s = Screens(Session.Run(replay, Play, "tap pVeA/EXPRESSION/img0", "wait 3",
+            "tap pWin/pContain/btnReset", "wait 2", "show", "tap btnHint", "wait 1", "show", "tap btnOke", "wait 1",
+            "tap pVeA/EXPRESSION/img0", "wait 3", "show", "tap pWin/pContain/btnHome", "wait 1", "show"));
 
         Assert.Contains(Share, next);
         Assert.Equal("lblLevel \"Level 2/999\"", Line(Screens(next)[0], "lblLevel"));
@@ -123,7 +124,10 @@ public class GameJobsTests
         Assert.Equal("img0 [button] 0", Line(s[0], "pVeA/EXPRESSION/img0"));
         Assert.Equal("lblNumCondi \"0/1\"", Line(s[0], "lblNumCondi"));
         Assert.NotNull(Line(s[0], "STOCK_CONTROLLER/pRow1/imgMatch(Clone)"));
-        Assert.NotNull(Line(s[1], "MENU_CONTAINER/btnPlay"));
+        Assert.Equal("img0 [button off] 1", Line(s[1], "NAME_HINT_PANEL/pVeA/EXPRESSION/img0"));   // 3+1=4
+        Assert.Equal("lblLevel \"Level 2/999\"", Line(s[2], "pWin/pContain/lblLevel"));
+        Assert.Contains("\"PLAY_PREF_CURRENT_LEVEL\": \"i3\"", Session.Prefs(replay));
+        Assert.NotNull(Line(s[3], "MENU_CONTAINER/btnPlay"));
     }
 
     [Fact]
@@ -131,12 +135,16 @@ public class GameJobsTests
     {
         // Level 3 "8-1=8", remove 1.
         var s = Screens(Session.Run(At(3), Play, "tap " + B + "pTop", "wait 1", "show", "tap btnReset", "wait 1", "show"));
+        // A Move level reset at its limit: the sticks it locked can be moved again, so the right move wins.
+        var move = Screens(Session.Run(At(1), Play, "tap " + B + "pCenter", "wait 1", "tap " + B + "pTop", "wait 1",
+            "tap btnReset", "wait 1.5", SolveLevel1, "show"))[0];
 
         Assert.Equal("lblNumCondi \"1/1\"", Line(s[0], "lblNumCondi"));
         Assert.Equal("0111111", Digit(s[0], B));
         Assert.Equal("lblNumCondi \"0/1\"", Line(s[1], "lblNumCondi"));
         Assert.Equal("1111111", Digit(s[1], B));
         Assert.Null(Line(s[1], "STOCK_CONTROLLER/pRow1/imgMatch(Clone)"));
+        Assert.Equal("lblLevel \"Level 1/999\"", Line(move, "pWin/pContain/lblLevel"));
     }
 
     [Theory]
@@ -177,6 +185,7 @@ public class GameJobsTests
 
         Assert.Equal("lblNumVideo \"4\"", Line(s, "pBottom/btnVideo/lblNumVideo"));
         Assert.Equal("lblNumHint \"5\"", Line(s, "pBottom/lblNumHint"));
+        Assert.Equal("lblNumHint \"5\"", Line(Screens(Session.Run(prefs, Play, "show"))[0], "pBottom/lblNumHint"));
         Assert.Contains("\"NUM_VIDEO\": \"i4\"", Session.Prefs(prefs));
         Assert.Null(Line(last, "pBottom/btnVideo"));
         Assert.Equal("lblNumHint \"5\"", Line(last, "pBottom/lblNumHint"));

@@ -135,6 +135,7 @@ public class MenuShopTests
         Assert.Contains("lblNumHint \"5 hints.\"", shows[3]);
         Assert.DoesNotContain("imgHint(Clone)", shows[3]);
         Assert.Contains("lblNumHint \"7 hints.\"", shows[4]);
+        Assert.Contains("\"PLAY_PREF_HINT\": \"i7\"", Session.Prefs(prefs));
         Assert.Matches("btnShare \\[button off\\]\\n +lblTimeShare \"01:59:\\d\\d\"", shows[4]);
         Assert.Matches("btnShare \\[button off\\]\\n +lblTimeShare \"01:59:\\d\\d\"", shows[5]);
     }

@@ -252,6 +252,7 @@ public class SdkRulesTests
         Assert.Equal(before + bonus, CGameManager.Instance.CurHint);
         Assert.Equal(bonus > 0, win.pHint.activeSelf);
         if (bonus > 0) Assert.Equal(bonus.ToString(), win.lblHint.text);
+        if (bonus > 0) Assert.Equal(before + bonus, PlayerPrefs.GetInt("PLAY_PREF_HINT"));
         Assert.Equal(interstitial, printed.Contains("[ads] interstitial shown"));
     }
 }
