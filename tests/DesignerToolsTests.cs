@@ -1,4 +1,3 @@
-using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
@@ -76,7 +75,7 @@ public class DesignerToolsTests
         Assert.Equal("2-2", Name(data.GetLevelByType(1, new IndexLevelModel(2, 1)).index));
         Assert.Equal("3-1", Name(data.GetIndexLevelByType(2, new IndexLevelModel(2, 4))));
         Assert.Equal("2-4", Name(data.GetNextIndexLevel(new IndexLevelModel(2, 3))));
-        Assert.Equal("", Logged(data.CheckEmptyHint));
+        Assert.Equal("", InProcessGame.Printed(data.CheckEmptyHint));
         try
         {
             data.UpdateDataGame();
@@ -114,19 +113,9 @@ public class DesignerToolsTests
         try
         {
             level.detail.hint = " ";
-            Assert.Equal("[log] lv 2-3", Logged(data.CheckEmptyHint).Trim());
+            Assert.Equal("[log] lv 2-3", InProcessGame.Printed(data.CheckEmptyHint).Trim());
         }
         finally { level.detail.hint = hint; }
-    }
-
-    static string Logged(Action action)
-    {
-        var console = Console.Out;
-        var output = new StringWriter();
-        Console.SetOut(output);
-        try { action(); }
-        finally { Console.SetOut(console); }
-        return output.ToString();
     }
 
     [Theory]

@@ -1,5 +1,4 @@
 using System;
-using System.IO;
 using SDK;
 using UnityEngine;
 using UnityEngine.Purchasing;
@@ -28,17 +27,6 @@ public class SdkRulesTests
         builder.AddProduct(id, id == SDKManager.Instance.Model.IAP.NonConsumableID ? ProductType.NonConsumable : ProductType.Consumable);
         UnityPurchasing.Initialize(catcher, builder);
         SDKManager.Instance.Iap.ProcessPurchase(new PurchaseEventArgs(catcher.Controller.products.WithID(id)));
-    }
-
-    /// <summary>What the stand-ins print while this runs.</summary>
-    static string Printed(Action action)
-    {
-        var old = Console.Out;
-        var printed = new StringWriter();
-        Console.SetOut(printed);
-        try { action(); }
-        finally { Console.SetOut(old); }
-        return printed.ToString();
     }
 
     static void Open(string scene)
@@ -102,7 +90,7 @@ public class SdkRulesTests
         AdsManager.Instance.ShowBanner();
         try
         {
-            string printed = Printed(() => CompletePurchase("remove.ads"));
+            string printed = InProcessGame.Printed(() => CompletePurchase("remove.ads"));
 
             Assert.Equal(1, PlayerPrefs.GetInt("REMOVE_APP"));
             Assert.False(shop.btnNoAds.gameObject.activeSelf);
@@ -122,7 +110,7 @@ public class SdkRulesTests
         PlayerPrefs.SetInt("REMOVE_APP", removed ? 1 : 0);
         try
         {
-            string printed = Printed(() =>
+            string printed = InProcessGame.Printed(() =>
             {
                 AdsManager.Instance.ShowBanner();
                 AdsManager.Instance.ShowInterstitial();
@@ -241,7 +229,7 @@ public class SdkRulesTests
         LoadInterstitial();
         int before = CGameManager.Instance.CurHint;
 
-        string printed = Printed(() =>
+        string printed = InProcessGame.Printed(() =>
         {
             UnityEngine.Random.InitState(seed);
             win.ShowWin(null);

@@ -100,4 +100,15 @@ public static class InProcessGame
         stick.GetComponent<UnityEngine.UI.Button>().onClick.Invoke();
         EngineHost.Wait(1f);
     }
+
+    /// <summary>What the game and the stand-ins print while this runs.</summary>
+    public static string Printed(Action action)
+    {
+        var old = Console.Out;
+        var printed = new StringWriter();
+        Console.SetOut(printed);
+        try { action(); }
+        finally { Console.SetOut(old); }
+        return printed.ToString();
+    }
 }
