@@ -381,11 +381,12 @@ public class ContainerController : MonoBehaviour
 
 	void OnTriggerHelp()
 	{
-		// Snaps back to the cached rest position and DOKill(true) finishes any running bounce, so
-		// repeated triggers cannot drift the button. The bounce is +10, -20, +10 and nets to zero.
+		// Snaps back to the cached rest position and DOKill stops any running bounce without
+		// completing it, so repeated triggers cannot drift the button. The bounce is +10, -20, +10
+		// and nets to zero.
 		btnHelp.transform.localPosition = posBtnHelp;
 
-		btnHelp.transform.DOKill(true);
+		btnHelp.transform.DOKill();
 		btnHelp.transform.DOLocalMoveY(btnHelp.transform.localPosition.y + 10, 0.1f)
 		       .OnComplete(() => {
 			btnHelp.transform.DOLocalMoveY(btnHelp.transform.localPosition.y - 20, 0.2f)

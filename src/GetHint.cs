@@ -16,8 +16,8 @@ public class GetHint : MonoBehaviour
     {
         // Brings this container to the front so flying hints draw above sibling UI.
         transform.SetAsLastSibling();
-        // With no target, return before input is disabled, so nothing is shown.
-        if (tg == null)
+        // With no target or no hints, return before input is disabled, so nothing is shown.
+        if (tg == null || value <= 0)
         {
             return;
         }

@@ -111,9 +111,8 @@ public class MainWin : MonoBehaviour {
 		OnAnimation (true, ()=>{
 			SetAddHint ();
 
-			// Random.Range(0, 100) gives 0 to 99, and <= adds one value, so a frequency of 10
-			// gives about 11 %.
-			if (Random.Range(0, 100) <= SDKSingleton<AdsManager>.Instance.Data.DisplayFrequencyOfInterstitial)
+			// Random.Range(0, 100) gives 0 to 99, so a frequency of 10 gives about 10 %.
+			if (Random.Range(0, 100) < SDKSingleton<AdsManager>.Instance.Data.DisplayFrequencyOfInterstitial)
 			{
 				SDKSingleton<AdsManager>.Instance.ShowInterstitial ();
 			}

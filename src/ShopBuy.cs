@@ -49,8 +49,7 @@ public class ShopBuy : MonoBehaviour
     float counterVideo = 0;
 
     /// <summary>
-    /// Guards against a second tap while an internet check is still pending; OnButtonBuy does not
-    /// check or set it.
+    /// Guards against a second tap while an internet check is still pending.
     /// </summary>
     bool inCheck = false;
 
@@ -116,6 +115,11 @@ public class ShopBuy : MonoBehaviour
                 lblTimeVideo.gameObject.SetActive(false);
                 imgVideo.gameObject.SetActive(true);
                 btnVideo.interactable = true;
+
+                imgNumVideo.gameObject.SetActive(true);
+                CSingleton<CDataManager>.Instance.ResetNumVideo();
+                CSingleton<CGameManager>.Instance.CurVideo = CSingleton<CDataManager>.Instance.GetNumVideo();
+                lblNumVideo.text = CSingleton<CGameManager>.Instance.CurVideo.ToString();
             }
         }
     }
@@ -215,6 +219,11 @@ public class ShopBuy : MonoBehaviour
     }
     void OnButtonBuy()
     {
+        if (inCheck)
+            return;
+
+        inCheck = true;
+
         CSingleton<CAudioManager>.Instance.PlaySound(SoundGame.Button);
         SDKSingleton<SDKManager>.Instance.Native.OnCheckInternetConnection((obj) => {
             if (obj)
@@ -225,6 +234,8 @@ public class ShopBuy : MonoBehaviour
             {
                 SDKSingleton<SDKManager>.Instance.ShowMessage("Please check your internet connection !");
             }
+
+            inCheck = false;
         });
     }
     void OnButtonBuyBig()

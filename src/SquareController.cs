@@ -435,7 +435,7 @@ public class SquareController : PuzzleController
 	}
 
 	/// <summary>
-	/// Counts how many side lengths have at least one square.
+	/// Counts how many side lengths have at least one square; more than one fails.
 	/// </summary>
 	private bool CheckSameSize (List<int> check)
 	{
@@ -445,7 +445,7 @@ public class SquareController : PuzzleController
 				numSquareDifferent++;
 			}
 		}
-		if (numSquareDifferent > 2) {
+		if (numSquareDifferent > 1) {
 			return false;
 		}
 		return true;
@@ -459,7 +459,7 @@ public class SquareController : PuzzleController
 				numSquareDifferent++;
 			}
 		}
-		if (numSquareDifferent > 2) {
+		if (numSquareDifferent > 1) {
 			return false;
 		}
 		return true;

@@ -620,8 +620,8 @@ public class TriangleController : PuzzleController
     }
 
     /// <summary>
-    /// Accepts at most two distinct sizes that have a nonzero count. Example: counts {4,1,0} pass,
-    /// and counts {4,1,1} fail. An all-zero list passes.
+    /// Accepts at most one size that has a nonzero count. Example: counts {4,0,0} pass, and counts
+    /// {4,1,0} fail. An all-zero list passes.
     /// </summary>
     bool CheckSameSize(List<int> check)
     {
@@ -633,7 +633,7 @@ public class TriangleController : PuzzleController
                 num++;
             }
         }
-        if (num > 2)
+        if (num > 1)
         {
             return false;
         }
@@ -650,7 +650,7 @@ public class TriangleController : PuzzleController
                 num++;
             }
         }
-        if (num > 2)
+        if (num > 1)
         {
             return false;
         }
@@ -759,6 +759,7 @@ public class TriangleController : PuzzleController
     public override List<ItemHelpModel> GetItemHelps()
     {
         List<ItemHelpModel> ors = new List<ItemHelpModel>();
+        listLineOke.Clear();
         List<int> counterTriangle = CounterTriangle();
         int sum = GetSumTriangle(counterTriangle);
         bool isCorrect = sum == Condition.num2;

@@ -77,6 +77,8 @@ public class RulesTests
     [InlineData("triangle:2,2:" + FullTriangle + ":remove,1,4", "triangle:2,2:0,1,1,1,1,1,1,1,1,1,1:remove,1,4", true)]
     [InlineData("triangle:2,2:1,1,1,1,1,1,1,1,1,1,0:move,1,4", "triangle:2,2:0,1,1,1,1,1,1,1,1,1,1:move,1,4", true)]
     [InlineData("triangle:1,1:1,1,1,1,1,1,1:remove,2,2,equal", "triangle:1,1:1,1,1,1,0,1,0:remove,2,2,equal", true)]
+    [InlineData("square:2,2:1,1,1,1,1,1,1,1,0,1,1,0:add,2,5,equal", "square:2,2:" + Full2x2 + ":add,2,5,equal", false)]   // two sizes
+    [InlineData("triangle:2,2,2:0,1,1,1,1,1,1," + Full2x2 + ":add,1,12,equal", "triangle:2,2,2:1,1,1,1,1,1,1," + Full2x2 + ":add,1,12,equal", false)]
     public void CheckResultNeedsTheRuleMetAndTheBoardRight(string level, string target, bool solved)
     {
         Assert.Equal(solved, Puzzle(Shaped(level, target)).CheckResult());
@@ -121,6 +123,16 @@ public class RulesTests
         var items = Shaped(level, target).GetItemHelps().Select(h => (h.IsTrue ? "1 " : "0 ") + h.Detail);
 
         Assert.Equal(expected, string.Join("|", items));
+    }
+
+    [Fact]
+    public void HelpAfterATriangleIsBrokenNoLongerCountsItsMatches()
+    {
+        var map = InProcessGame.Board("triangle:2,2:" + FullTriangle + ":remove,1,4");
+        map.GetItemHelps();
+        map.Puzzle.GetComponentsInChildren<LineController>()[1].SetState(false);
+
+        Assert.Equal("0 All matches must be part of triangles.", map.GetItemHelps().Select(h => (h.IsTrue ? "1 " : "0 ") + h.Detail).Last());
     }
 
     [Theory]

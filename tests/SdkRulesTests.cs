@@ -84,6 +84,19 @@ public class SdkRulesTests
     }
 
     [Fact]
+    public void AHintRewardOfNoneLeavesInputOn()
+    {
+        Open("MainScene");
+        var container = GameObject.Find("CONTAINER_CONTROLLER").GetComponent<ContainerController>();
+        EngineHost.Wait(3);
+
+        container.GetRewardHint(0);
+        EngineHost.Wait(3);
+
+        Assert.True(container.myEventSystem.enabled);
+    }
+
+    [Fact]
     public void NoAdsPurchaseIsSavedAndHidesBothAdButtonsAndTheBanner()
     {
         var shop = OpenMenuShop();
@@ -215,11 +228,11 @@ public class SdkRulesTests
     }
 
     /// <summary>
-    /// The win's two draws (bonus: under 5 gives 2, under 20 gives 1; ad: at most DisplayFrequencyOfInterstitial, 30)
-    /// come from these seeds as 1 then 30, 6 then 31, 75 then 31.
+    /// The win's two draws (bonus: under 5 gives 2, under 20 gives 1; ad: under DisplayFrequencyOfInterstitial, 30)
+    /// come from these seeds as 1 then 29, 6 then 31, 75 then 31.
     /// </summary>
     [Theory]
-    [InlineData(4606, 2, true)]
+    [InlineData(414, 2, true)]
     [InlineData(305, 1, false)]
     [InlineData(46, 0, false)]
     public void WinGivesBonusHintsAndAnInterstitialByChance(int seed, int bonus, bool interstitial)
