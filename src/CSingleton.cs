@@ -24,8 +24,8 @@ public class CSingleton<T> : MonoBehaviour where T : MonoBehaviour
     {
         get
         {
-            // Once any instance of this T is destroyed, Instance returns null for the rest of the
-            // run, so callers during shutdown must handle null.
+            // Once the application is quitting, Instance returns null, so callers during shutdown
+            // must handle null.
             if (applicationIsQuitting)
             {
                 Debug.LogWarning("[Singleton] Instance '" + typeof(T) + "' already destroyed on application quit. " +
@@ -73,9 +73,9 @@ public class CSingleton<T> : MonoBehaviour where T : MonoBehaviour
     }
 
     /// <summary>
-    /// Any destruction of this T sets the flag, including one caused by a scene unload.
+    /// Only quitting sets the flag; a copy destroyed during play, as on a scene unload, does not.
     /// </summary>
-    public void OnDestroy()
+    public void OnApplicationQuit()
     {
         applicationIsQuitting = true;
     }

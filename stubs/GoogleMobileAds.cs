@@ -1,12 +1,14 @@
 // Stand-in for the Google Mobile Ads SDK (namespace GoogleMobileAds.Api): BannerView, InterstitialAd, AdSize,
 // AdPosition, AdRequest(.Builder) and AdFailedToLoadEventArgs.
 // How it behaves: every LoadAd succeeds at once and raises OnAdLoaded (an interstitial also prints
-// "[ads] interstitial loaded"). Banner Show/Hide print "[ads] banner shown" / "[ads] banner hidden".
-// InterstitialAd.Show prints "[ads] interstitial shown" and uses the ad up: IsLoaded() is false until the next
-// LoadAd. Nothing ever fails, opens, closes or leaves the application, so those events are never raised.
+// "[ads] interstitial loaded"), except an interstitial's while the device is offline, which prints
+// "[ads] interstitial failed to load" and raises OnAdFailedToLoad. Banner Show/Hide print "[ads] banner shown" /
+// "[ads] banner hidden". InterstitialAd.Show prints "[ads] interstitial shown" and uses the ad up: IsLoaded() is
+// false until the next LoadAd. Nothing ever opens, closes or leaves the application, so those events are never
+// raised.
 using System;
 
-// The failure/open/close/leave events exist for the scripts to subscribe to; the stand-in never raises them.
+// The open/close/leave events exist for the scripts to subscribe to; the stand-in never raises them.
 #pragma warning disable CS0067
 
 namespace GoogleMobileAds.Api
@@ -66,6 +68,13 @@ namespace GoogleMobileAds.Api
 
         public void LoadAd(AdRequest request)
         {
+            if (!UnityEngine.EngineHost.Online)
+            {
+                Console.WriteLine("[ads] interstitial failed to load");
+                if (OnAdFailedToLoad != null)
+                    OnAdFailedToLoad(this, new AdFailedToLoadEventArgs { Message = "No network" });
+                return;
+            }
             loaded = true;
             Console.WriteLine("[ads] interstitial loaded");
             if (OnAdLoaded != null)

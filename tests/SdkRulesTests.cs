@@ -97,6 +97,54 @@ public class SdkRulesTests
     }
 
     [Fact]
+    public void AnInterstitialThatFailsToLoadOfflineIsTriedAgain()
+    {
+        InProcessGame.Start();
+        LoadInterstitial();
+        AdsManager.Instance.ShowInterstitial();
+        EngineHost.Online = false;
+        try { EngineHost.Wait(21); }
+        finally { EngineHost.Online = true; }
+        Assert.False(AdsManager.Instance.Admob.IsLoadedInterstitial());
+
+        EngineHost.Wait(20);
+
+        Assert.True(AdsManager.Instance.Admob.IsLoadedInterstitial());
+    }
+
+    [Fact]
+    public void DestroyingACopyOfASingletonKeepsItsInstance()
+    {
+        InProcessGame.Start();
+        UnityEngine.Object.DestroyImmediate(new GameObject().AddComponent<AdsManager>().gameObject);
+        UnityEngine.Object.DestroyImmediate(new GameObject().AddComponent<CEventDispatcher>().gameObject);
+
+        Assert.NotNull(SDKSingleton<AdsManager>.Instance);
+        Assert.NotNull(CSingleton<CEventDispatcher>.Instance);
+    }
+
+    [Fact]
+    public void ConfigReadsTheBundledFileOnEveryInitAndTheSampleWhenItIsMissing()
+    {
+        InProcessGame.Start();
+        var data = SDKManager.Instance.Data;
+        try
+        {
+            data.Init();
+            Assert.Equal(30, data.Model.AdsModel.DisplayFrequencyOfInterstitial);
+
+            SDKDataManager.NAME_FILE_CONFIG = "Missing";
+            data.Init();
+            Assert.Equal("YOUR_ADMOB_BANNER_AD_UNIT_ID", data.Model.AdsModel.Admob.AdmobBannerAdUnitID);
+        }
+        finally
+        {
+            SDKDataManager.NAME_FILE_CONFIG = "DataConfig";
+            data.Init();
+        }
+    }
+
+    [Fact]
     public void NoAdsPurchaseIsSavedAndHidesBothAdButtonsAndTheBanner()
     {
         var shop = OpenMenuShop();

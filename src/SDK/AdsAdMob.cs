@@ -71,8 +71,8 @@ namespace SDK
         }
 
         public override bool IsLoadedBanner() {
-            // Always reports ready; Show does nothing until the banner exists.
-            return true;
+            // Ready once Init has created the banner.
+            return bannerView != null;
         }
 
         public override bool IsLoadedInterstitial() {
@@ -107,7 +107,7 @@ namespace SDK
             // Register for ad events.
             bannerView.OnAdLoaded += HandleAdLoaded;
             bannerView.OnAdFailedToLoad += HandleAdFailedToLoad;
-            bannerView.OnAdLoaded += HandleAdOpened;
+            bannerView.OnAdOpening += HandleAdOpened;
             bannerView.OnAdClosed += HandleAdClosed;
             bannerView.OnAdLeavingApplication += HandleAdLeftApplication;
             // Load a banner ad.
@@ -184,6 +184,10 @@ namespace SDK
 
         public void HandleInterstitialFailedToLoad(object sender, AdFailedToLoadEventArgs args) {
             print("HandleInterstitialFailedToLoad event received with message: " + args.Message);
+            // Tries again 20 seconds later, since the manager skips a network with nothing loaded.
+            interCoroutine = StartCoroutine(DelayToHandle(20, () => {
+                RequestInterstitial();
+            }));
         }
 
         public void HandleInterstitialOpened(object sender, EventArgs args) {

@@ -54,7 +54,8 @@ namespace SDK
 			ILeaderboard  leaderboard = Social.CreateLeaderboard();
 			leaderboard.id = data.LeaderboardID;
 			leaderboard.LoadScores(result => {
-				bestLocalScore[index] = leaderboard.localUserScore.value;
+				if (leaderboard.localUserScore != null)
+					bestLocalScore[index] = leaderboard.localUserScore.value;
 			});
 		}
 

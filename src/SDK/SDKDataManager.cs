@@ -9,8 +9,8 @@ namespace SDK
     {
 
         /// <summary>
-        /// Static and mutable: Init appends to it, so each call adds another "-android" suffix,
-        /// e.g. two calls give "DataConfig-android-android".
+        /// Static and mutable: Init appends the "-android" suffix once, so a later Init reads the
+        /// same "DataConfig-android".
         /// </summary>
         public static string NAME_FILE_CONFIG = "DataConfig";
         public static string NAME_FILE_IMAGE_MORE_APP = "MoreApp.png";
@@ -26,7 +26,8 @@ namespace SDK
         public void Init()
         {
             model = null;
-            NAME_FILE_CONFIG += "-android";
+            if (!NAME_FILE_CONFIG.EndsWith("-android"))
+                NAME_FILE_CONFIG += "-android";
             LoadFileConfig();
         }
         /// <summary>
@@ -139,20 +140,18 @@ namespace SDK
 
         void WriteFileConfig(string Data)
         {
-            // This path has a separator before the file name while SaveTextureToFile and
-            // IsExsitFile do not, so those two resolve to a name joined directly onto the folder.
             System.IO.File.WriteAllText(Application.streamingAssetsPath + "/" + NAME_FILE_CONFIG, Data);
         }
 
         void SaveTextureToFile(Texture2D tex, string fileName)
         {
             byte[] bytes = tex.EncodeToPNG();
-            System.IO.File.WriteAllBytes(Application.streamingAssetsPath + fileName, bytes);
+            System.IO.File.WriteAllBytes(Application.streamingAssetsPath + "/" + fileName, bytes);
         }
 
         public bool IsExsitFile(string fileName)
         {
-            return System.IO.File.Exists(Application.streamingAssetsPath + fileName);
+            return System.IO.File.Exists(Application.streamingAssetsPath + "/" + fileName);
         }
 
         void OnLoadMoreAppLocal()
@@ -324,8 +323,15 @@ namespace SDK
             model.Suggest = suggest;
             string strData = JsonUtility.ToJson(model);
             // Written beside the bundled resources folder, so the next load can find it as a
-            // resource.
-            System.IO.File.WriteAllText(GetConfigDataPath() + NAME_FILE_CONFIG, strData);
+            // resource. Where that folder can't be written, as in a device's read-only package,
+            // the sample is still used.
+            try
+            {
+                System.IO.File.WriteAllText(GetConfigDataPath() + NAME_FILE_CONFIG, strData);
+            }
+            catch (System.Exception)
+            {
+            }
             return model;
         }
 

@@ -17,8 +17,7 @@ namespace SDK
         {
             get
             {
-                // Once any singleton of this type is destroyed, Instance returns null for the rest
-                // of the run instead of recreating it.
+                // Once the application is quitting, Instance returns null instead of recreating it.
                 if (applicationIsQuitting)
                 {
                     return null;
@@ -59,9 +58,9 @@ namespace SDK
         }
     
         /// <summary>
-        /// Setting the flag here means destroying any copy, not only quitting, stops later lookups.
+        /// Set only on quitting, so a copy destroyed during play does not stop later lookups.
         /// </summary>
-        public void OnDestroy()
+        public void OnApplicationQuit()
         {
             applicationIsQuitting = true;
         }
