@@ -55,15 +55,15 @@ public class DataParse : MonoBehaviour
                             items.Add(model);
                         }
                     }
-
-                    // Runs on every loop pass, so the file is rewritten per line; only the items
-                    // gathered since the last group change are written, under index 6.
-                    var group = new GroupLevelData(6, items);
-
-                    var json = JsonUtility.ToJson(group);
-
-                    System.IO.File.WriteAllText(Application.dataPath + "/Resources/DataGame", json);
                 } while (line != null);
+
+                // The last group is never closed inside the loop, so it is added here, and every
+                // group is written once.
+                groups.Add(new GroupLevelData(index, items));
+
+                var json = JsonUtility.ToJson(new GameData(groups));
+
+                System.IO.File.WriteAllText(Application.dataPath + "/Resources/DataGame", json);
 
                 theReader.Close();
 
@@ -72,8 +72,8 @@ public class DataParse : MonoBehaviour
         }
         catch (Exception e)
         {
-            // On any read or write error the message is printed and false is returned.
-            Console.WriteLine("{0}\n", e.Message);
+            // On any read or write error the message is logged and false is returned.
+            Debug.LogError(e.Message);
             return false;
         }
     }

@@ -44,6 +44,7 @@ public class ImportData : MonoBehaviour
                 {   
                     // Both marker spellings are stripped from the title; a title line without
                     // either marker is kept as it stands.
+                    title = line;
                     if (line.Contains("// level "))
                         title = line.Replace("// level ", string.Empty);
                     if (line.Contains("//level "))

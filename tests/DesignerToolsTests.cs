@@ -38,11 +38,9 @@ public class DesignerToolsTests
     [Fact]
     public void DataParseWritesTheLevelsOfResourcesLevelTxt()
     {
-        var written = RunAndRead<GroupLevelData>("Resources/DataGame", "add DataParse");
+        var written = RunAndRead<GameData>("Resources/DataGame", "add DataParse");
 
-        // Only the levels since the last change of major number are written, under index 6 (as its comment tells).
-        Assert.Equal(6, written.index);
-        Assert.Equal(JsonUtility.ToJson(Shipped(true).groups.Last().levels), JsonUtility.ToJson(written.levels));
+        Assert.Equal(JsonUtility.ToJson(Shipped(true)), JsonUtility.ToJson(written));
     }
 
     [Fact]
@@ -123,6 +121,7 @@ public class DesignerToolsTests
         "1:1-1 1+1=2;1-2 2+2=4|3:3-1 1,1;2-5 3+3=6")]   // a lower major joins the open group
     [InlineData("// level 1-1\n\nequation:1+1=2:add,1\n\n// level 2-1\n   \nsquare:1,1:1,1,1,0:add,1,1\n",
         "1:1-1 1+1=2|2:2-1 1,1")]   // blank lines still pair titles and contents
+    [InlineData("// level 1-1\nequation:1+1=2:add,1\n1-2\nequation:2+2=4:add,1\n", "1:1-1 1+1=2;1-2 2+2=4")]   // a title without a marker
     public void ImportDataGroupsByRisingMajorNumber(string levelTxt, string groups)
     {
         string path = Bin("StreamingAssets/level.txt"), shipped = File.ReadAllText(path);
