@@ -200,8 +200,9 @@ public class ShopBuy : MonoBehaviour
                 SetStateShare();
 
                 // The hint reward is sent one second later through the same success event used for
-                // purchases, with the id "share".
-                StartCoroutine(DelayToHandle(1.0f, () =>
+                // purchases, with the id "share". The wait runs on the event dispatcher, so closing
+                // the shop before then doesn't lose the reward.
+                CSingleton<CEventDispatcher>.Instance.StartCoroutine(DelayToHandle(1.0f, () =>
                 {
                     // add more hint
                     CSingleton<CEventDispatcher>.Instance.BroadcastSuccessDone("share");

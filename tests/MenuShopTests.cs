@@ -123,8 +123,8 @@ public class MenuShopTests
         // The last video of the allowance: the count drops to 0 and the countdown takes the button.
         string prefs = PrefsWith("{\"NUM_VIDEO\": \"i1\"}");
         string output = Session.Run(prefs, "tap btnShop", "wait 1", "tap pShop/pContain/btnVideo", "wait 0.2", "show",
-            "wait 3", "show", "tap pShop/pContain/btnShare", "wait 0.5", "show", "wait 3", "show",
-            "tap pShop/pContain/btnPlay", "tap btnShop", "wait 1", "show");
+            "wait 3", "show", "tap pShop/pContain/btnShare", "wait 0.5", "show",
+            "tap pShop/pContain/btnPlay", "wait 3", "tap btnShop", "wait 1", "show");
 
         string[] shows = output.Split("Canvas\n");
         Assert.Equal(2, Count(shows[1], "imgHint(Clone)"));
@@ -134,10 +134,10 @@ public class MenuShopTests
         Assert.Contains("EXTRA_TEXT, Try this matchstick puzzle! " + AppUrl, shows[2]);
         Assert.Contains("lblNumHint \"5 hints.\"", shows[3]);
         Assert.DoesNotContain("imgHint(Clone)", shows[3]);
+        // The shop is closed before the share's reward is due; the reward still comes.
         Assert.Contains("lblNumHint \"7 hints.\"", shows[4]);
         Assert.Contains("\"PLAY_PREF_HINT\": \"i7\"", Session.Prefs(prefs));
         Assert.Matches("btnShare \\[button off\\]\\n +lblTimeShare \"01:59:\\d\\d\"", shows[4]);
-        Assert.Matches("btnShare \\[button off\\]\\n +lblTimeShare \"01:59:\\d\\d\"", shows[5]);
     }
 
     [Fact]
