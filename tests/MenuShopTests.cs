@@ -134,6 +134,7 @@ public class MenuShopTests
         Assert.Contains("EXTRA_TEXT, Try this matchstick puzzle! " + AppUrl, shows[2]);
         Assert.Contains("lblNumHint \"5 hints.\"", shows[3]);
         Assert.DoesNotContain("imgHint(Clone)", shows[3]);
+        Assert.Matches("btnShare \\[button off\\]\\n +lblTimeShare \"01:59:\\d\\d\"", shows[3]);
         // The shop is closed before the share's reward is due; the reward still comes.
         Assert.Contains("lblNumHint \"7 hints.\"", shows[4]);
         Assert.Contains("\"PLAY_PREF_HINT\": \"i7\"", Session.Prefs(prefs));
