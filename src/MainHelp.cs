@@ -62,7 +62,7 @@ public class MainHelp : MonoBehaviour {
 			}
         }
 
-		GameObject itemHelpTmp = Instantiate (itemHelp) as GameObject;
+		GameObject itemHelpTmp = Instantiate (itemHelp);
 		itemHelpTmp.transform.parent = pContent.transform;
 		itemHelpTmp.transform.localScale = Vector3.one;
 		itemHelpTmp.transform.localPosition = Vector3.zero;

@@ -61,13 +61,13 @@ public class MainHint : MonoBehaviour {
 
 		if (mData.type == "square")
         {
-			curObj = Instantiate (square) as GameObject;
+			curObj = Instantiate (square);
 		}else if(mData.type == "equation")
         {
-			curObj = Instantiate (equation) as GameObject;
+			curObj = Instantiate (equation);
 		}else if(mData.type == "triangle")
         {
-			curObj = Instantiate (triangle) as GameObject;
+			curObj = Instantiate (triangle);
 		}
 
 		// An unknown type draws nothing and leaves hintLevel unchanged, so the next Init tries

@@ -47,7 +47,7 @@ public class TriangleController : PuzzleController
                     {
                         // Vertical matches are spaced 190·√3/2 apart horizontally. Even columns
                         // sit half a cell lower than odd ones, which staggers the triangular grid.
-                        pos = new Vector2(190f * (float)(rows - (float)(lineCols.GetLength(1) - 1) * 0.5f) * 0.5f * Mathf.Sqrt(3),
+                        pos = new Vector2(190f * (rows - (lineCols.GetLength(1) - 1) * 0.5f) * 0.5f * Mathf.Sqrt(3),
                             190f * (lineCols.GetLength(0) * 0.5f - cols - 1));
                     }
                     else
@@ -1120,13 +1120,13 @@ public class TriangleController : PuzzleController
                     lineCols[cols, rows].transform.localScale = Vector3.one;
                     if (rows % 2 == 0)
                     {
-                        pos = new Vector2(190f * (float)(rows - (float)(lineCols.GetLength(1) - 1) * 0.5f) * 0.5f * Mathf.Sqrt(3),
-                            190f * (float)(lineCols.GetLength(0) * 0.5f - cols - 1));
+                        pos = new Vector2(190f * (rows - (lineCols.GetLength(1) - 1) * 0.5f) * 0.5f * Mathf.Sqrt(3),
+                            190f * (lineCols.GetLength(0) * 0.5f - cols - 1));
                     }
                     else
                     {
                         pos = new Vector2(190f * (rows - (lineCols.GetLength(1) - 1) * 0.5f) * 0.5f * Mathf.Sqrt(3),
-                            190f * (float)(lineCols.GetLength(0) * 0.5f - cols - 0.5f));
+                            190f * (lineCols.GetLength(0) * 0.5f - cols - 0.5f));
                     }
                     if (lineCols[cols, rows].GetComponent<LineTriangle>())
                         lineCols[cols, rows].GetComponent<LineTriangle>().SetData(pos, cols, rows, LineTriangleType.LTT_0, parse.cols[cols, rows]);

@@ -37,14 +37,14 @@ public class VeController : MonoBehaviour {
             {
 				tmp = data.Substring (lastPos, counter - lastPos);
 
-				obj = Instantiate (pResult) as GameObject;
+				obj = Instantiate (pResult);
 				obj.transform.parent = this.transform;
 				obj.transform.localScale = Vector3.one;
 				obj.GetComponent<ResultController> ().SetNumber (tmp);
 
 
 				lastPos = counter + 1;
-				obj = Instantiate (pExpres) as GameObject;
+				obj = Instantiate (pExpres);
 				obj.transform.parent = this.transform;
 				obj.transform.localScale = Vector3.one;
 
@@ -72,7 +72,7 @@ public class VeController : MonoBehaviour {
 		// The text after the last operator becomes the final number. With no operator at all, the
 		// whole string is one number.
 		tmp = data.Substring (lastPos, data.Length - lastPos);
-		obj = Instantiate (pResult) as GameObject;
+		obj = Instantiate (pResult);
 		obj.transform.parent = this.transform;
 		obj.transform.localScale = Vector3.one;
 		obj.GetComponent<ResultController> ().SetNumber (tmp);

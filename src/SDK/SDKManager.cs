@@ -122,7 +122,7 @@ namespace SDK
 				GameObject gameObject = Resources.Load ("Prefabs/pToast") as GameObject;
 				if (gameObject == null)
 					return;
-				toast = Instantiate (gameObject) as GameObject;
+				toast = Instantiate (gameObject);
 				Canvas canvas = FindObjectOfType<Canvas> ();
 				if (canvas == null)
 					return;
@@ -135,8 +135,8 @@ namespace SDK
 			if (toast != null) {
 				toast.SetActive (true);
 				toast.transform.SetAsLastSibling ();
-				if (((GameObject)toast).GetComponent<ToastMessage> ())
-					((GameObject)toast).GetComponent<ToastMessage> ().ShowMesage (mess);
+				if (toast.GetComponent<ToastMessage> ())
+					toast.GetComponent<ToastMessage> ().ShowMesage (mess);
 			}
 		}
 
@@ -162,7 +162,7 @@ namespace SDK
 				GameObject gameObject = Resources.Load ("Prefabs/pRate") as GameObject;
 				if (gameObject == null)
 					return;
-				rate = Instantiate (gameObject) as GameObject;
+				rate = Instantiate (gameObject);
 				Canvas canvas = FindObjectOfType<Canvas> ();
 				if (canvas == null)
 					return;
