@@ -87,11 +87,7 @@ namespace SDK
 			try {
 				if (IsInitialized()) {
 					try {
-						string leaderboardID = string.Empty;
-						
-						leaderboardID = data.LeaderboardID;
-						
-						Social.ReportScore(score, leaderboardID, (bool success) => {
+						Social.ReportScore(score, data.LeaderboardID, (bool success) => {
 							Debug.Log("succefully post score leaderboard ? "+success);
 						});
 					} catch(System.Exception e){
