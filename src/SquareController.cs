@@ -821,7 +821,7 @@ public class SquareController : PuzzleController
 		// Puts a comma after every character. The step of 2 skips the comma just inserted, so
 		// "101" becomes "1,0,1".
 		for (int i = 1; i < hint.Length; i += 2) {
-			hint = hint.Insert (i, "," + "");	
+			hint = hint.Insert (i, ",");	
 		}
 
 		return hint;
