@@ -34,33 +34,33 @@ public class TriangleController : PuzzleController
         lineCols = new GameObject[parse.row + 1, parse.col];
         lineRows = new GameObject[(parse.row + 1) * 2, parse.col - 1];
         Vector2 pos = Vector2.zero;
-        for (int cols = 0; cols < lineCols.GetLength(0); cols++)
+        for (int rows = 0; rows < lineCols.GetLength(0); rows++)
         {
-            for (int rows = 0; rows < lineCols.GetLength(1); rows++)
+            for (int cols = 0; cols < lineCols.GetLength(1); cols++)
             {
-                if (parse.cols[cols, rows] != -1)
+                if (parse.cols[rows, cols] != -1)
                 {
-                    lineCols[cols, rows] = Instantiate(linePrefab);
-                    lineCols[cols, rows].transform.parent = transform;
-                    lineCols[cols, rows].transform.localScale = Vector2.one;
-                    if (rows % 2 == 0)
+                    lineCols[rows, cols] = Instantiate(linePrefab);
+                    lineCols[rows, cols].transform.parent = transform;
+                    lineCols[rows, cols].transform.localScale = Vector2.one;
+                    if (cols % 2 == 0)
                     {
                         // Vertical matches are spaced 190·√3/2 apart horizontally. Even columns
                         // sit half a cell lower than odd ones, which staggers the triangular grid.
-                        pos = new Vector2(190f * (rows - (lineCols.GetLength(1) - 1) * 0.5f) * 0.5f * Mathf.Sqrt(3),
-                            190f * (lineCols.GetLength(0) * 0.5f - cols - 1));
+                        pos = new Vector2(190f * (cols - (lineCols.GetLength(1) - 1) * 0.5f) * 0.5f * Mathf.Sqrt(3),
+                            190f * (lineCols.GetLength(0) * 0.5f - rows - 1));
                     }
                     else
                     {
-                        pos = new Vector2(190f * (rows - (lineCols.GetLength(1) - 1) * 0.5f) * 0.5f * Mathf.Sqrt(3),
-                            190f * (lineCols.GetLength(0) * 0.5f - cols - 0.5f));
+                        pos = new Vector2(190f * (cols - (lineCols.GetLength(1) - 1) * 0.5f) * 0.5f * Mathf.Sqrt(3),
+                            190f * (lineCols.GetLength(0) * 0.5f - rows - 0.5f));
                     }
-                    if (lineCols[cols, rows].GetComponent<LineTriangle>())
-                        lineCols[cols, rows].GetComponent<LineTriangle>().SetData(pos, cols, rows, LineTriangleType.LTT_0, parse.cols[cols, rows]);
+                    if (lineCols[rows, cols].GetComponent<LineTriangle>())
+                        lineCols[rows, cols].GetComponent<LineTriangle>().SetData(pos, rows, cols, LineTriangleType.LTT_0, parse.cols[rows, cols]);
                 }
                 else
                 {
-                    lineCols[cols, rows] = null;
+                    lineCols[rows, cols] = null;
                 }
             }
         }
@@ -108,12 +108,12 @@ public class TriangleController : PuzzleController
         // same.
         if (height > 480)
         {
-            float delta = 480 / height;
-            transform.localScale = Vector3.one * delta;
+            float ratio = 480 / height;
+            transform.localScale = Vector3.one * ratio;
             LineController[] listLine = GetComponentsInChildren<LineTriangle>();
             foreach (LineController item in listLine)
             {
-                item.SetAreaTouch(1.4f / delta);
+                item.SetAreaTouch(1.4f / ratio);
             }
         }
 
@@ -758,7 +758,7 @@ public class TriangleController : PuzzleController
     /// </summary>
     public override List<ItemHelpModel> GetItemHelps()
     {
-        List<ItemHelpModel> ors = new List<ItemHelpModel>();
+        List<ItemHelpModel> itemHelps = new List<ItemHelpModel>();
         listLineOke.Clear();
         List<int> counterTriangle = CounterTriangle();
         int sum = GetSumTriangle(counterTriangle);
@@ -768,30 +768,30 @@ public class TriangleController : PuzzleController
         if (Condition.num2 > 1)
             contentHelp += "s";
         contentHelp += " (You have " + sum + ").";
-        ors.Add(new ItemHelpModel(isCorrect, contentHelp));
+        itemHelps.Add(new ItemHelpModel(isCorrect, contentHelp));
         if (Condition.isEqual)
         {
-            ors.Add(new ItemHelpModel(CheckSameSize(counterTriangle), "All triangles are same size."));
+            itemHelps.Add(new ItemHelpModel(CheckSameSize(counterTriangle), "All triangles are same size."));
         }
-        ors.Add(new ItemHelpModel(IsPartOfTriangle(), "All matches must be part of triangles."));
-        return ors;
+        itemHelps.Add(new ItemHelpModel(IsPartOfTriangle(), "All matches must be part of triangles."));
+        return itemHelps;
     }
 
     public override string GetDescribe()
     {
-        string hint = string.Empty;
-        if (Condition == null) { return hint; }
+        string result = string.Empty;
+        if (Condition == null) { return result; }
 
         switch (Condition.type)
         {
             case ConditionType.Add:
-                hint = "Add " + Condition.num1 + " match";
+                result = "Add " + Condition.num1 + " match";
                 break;
             case ConditionType.Remove:
-                hint = "Remove " + Condition.num1 + " match";
+                result = "Remove " + Condition.num1 + " match";
                 break;
             case ConditionType.Move:
-                hint = "Move " + Condition.num1 + " match";
+                result = "Move " + Condition.num1 + " match";
                 break;
             default:
                 break;
@@ -799,19 +799,19 @@ public class TriangleController : PuzzleController
         // "es" is added to whichever verb was chosen. When the type is none of the three, only
         // this suffix appears before " to get".
         if (Condition.num1 > 1)
-            hint += "es";
+            result += "es";
 
-        hint += " to get " + Condition.num2 + " triangle";
+        result += " to get " + Condition.num2 + " triangle";
         if (Condition.num2 > 1)
-            hint += "s";
+            result += "s";
         if (Condition.isEqual)
         {
-            hint += ",all equal.";
+            result += ",all equal.";
         }
         else
-            hint += ".";
+            result += ".";
 
-        return hint;
+        return result;
     }
 
     public override void GetHint()
@@ -1109,31 +1109,31 @@ public class TriangleController : PuzzleController
         lineCols = new GameObject[parse.row + 1, parse.col];
         lineRows = new GameObject[(parse.row + 1) * 2, parse.col - 1];
         Vector2 pos = Vector2.zero;
-        for (int cols = 0; cols < lineCols.GetLength(0); cols++)
+        for (int rows = 0; rows < lineCols.GetLength(0); rows++)
         {
-            for (int rows = 0; rows < lineCols.GetLength(1); rows++)
+            for (int cols = 0; cols < lineCols.GetLength(1); cols++)
             {
-                if (parse.cols[cols, rows] != -1)
+                if (parse.cols[rows, cols] != -1)
                 {
-                    lineCols[cols, rows] = Instantiate(linePrefab);
-                    lineCols[cols, rows].transform.parent = transform;
-                    lineCols[cols, rows].transform.localScale = Vector3.one;
-                    if (rows % 2 == 0)
+                    lineCols[rows, cols] = Instantiate(linePrefab);
+                    lineCols[rows, cols].transform.parent = transform;
+                    lineCols[rows, cols].transform.localScale = Vector3.one;
+                    if (cols % 2 == 0)
                     {
-                        pos = new Vector2(190f * (rows - (lineCols.GetLength(1) - 1) * 0.5f) * 0.5f * Mathf.Sqrt(3),
-                            190f * (lineCols.GetLength(0) * 0.5f - cols - 1));
+                        pos = new Vector2(190f * (cols - (lineCols.GetLength(1) - 1) * 0.5f) * 0.5f * Mathf.Sqrt(3),
+                            190f * (lineCols.GetLength(0) * 0.5f - rows - 1));
                     }
                     else
                     {
-                        pos = new Vector2(190f * (rows - (lineCols.GetLength(1) - 1) * 0.5f) * 0.5f * Mathf.Sqrt(3),
-                            190f * (lineCols.GetLength(0) * 0.5f - cols - 0.5f));
+                        pos = new Vector2(190f * (cols - (lineCols.GetLength(1) - 1) * 0.5f) * 0.5f * Mathf.Sqrt(3),
+                            190f * (lineCols.GetLength(0) * 0.5f - rows - 0.5f));
                     }
-                    if (lineCols[cols, rows].GetComponent<LineTriangle>())
-                        lineCols[cols, rows].GetComponent<LineTriangle>().SetData(pos, cols, rows, LineTriangleType.LTT_0, parse.cols[cols, rows]);
+                    if (lineCols[rows, cols].GetComponent<LineTriangle>())
+                        lineCols[rows, cols].GetComponent<LineTriangle>().SetData(pos, rows, cols, LineTriangleType.LTT_0, parse.cols[rows, cols]);
                 }
                 else
                 {
-                    lineCols[cols, rows] = null;
+                    lineCols[rows, cols] = null;
                 }
             }
         }
@@ -1173,10 +1173,10 @@ public class TriangleController : PuzzleController
 
         if (height > 480)
         {
-            float delta = 480 / height;
-            transform.localScale = Vector3.one * delta;
+            float ratio = 480 / height;
+            transform.localScale = Vector3.one * ratio;
             // Assumes the parent's parent exists and has a RectTransform.
-            transform.parent.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(width * delta + 80, 560);
+            transform.parent.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(width * ratio + 80, 560);
         }
         else
             transform.parent.parent.GetComponent<RectTransform>().sizeDelta = new Vector2(width + 80, height + 80);
