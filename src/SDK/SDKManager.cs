@@ -119,10 +119,10 @@ namespace SDK
 		public void ShowMessage (string mess)
 		{
 			if (toast == null) {
-				GameObject gameObject = Resources.Load ("Prefabs/pToast") as GameObject;
-				if (gameObject == null)
+				GameObject prefab = Resources.Load ("Prefabs/pToast") as GameObject;
+				if (prefab == null)
 					return;
-				toast = Instantiate (gameObject);
+				toast = Instantiate (prefab);
 				Canvas canvas = FindObjectOfType<Canvas> ();
 				if (canvas == null)
 					return;
@@ -159,10 +159,10 @@ namespace SDK
 			}
 
 			if (rate == null) {
-				GameObject gameObject = Resources.Load ("Prefabs/pRate") as GameObject;
-				if (gameObject == null)
+				GameObject prefab = Resources.Load ("Prefabs/pRate") as GameObject;
+				if (prefab == null)
 					return;
-				rate = Instantiate (gameObject);
+				rate = Instantiate (prefab);
 				Canvas canvas = FindObjectOfType<Canvas> ();
 				if (canvas == null)
 					return;
