@@ -3,7 +3,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Jobs 20–24: the level designer's tools (added to the running game) and calls, and the rules they rest on.</summary>
+/// <summary>The level designer's tools (added to the running game) and calls, and the rules they rest on.</summary>
 public class DesignerToolsTests
 {
     static string Bin(string name) { return Path.Combine(Application.dataPath, name); }

@@ -2,7 +2,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-/// <summary>Jobs 8–18: the game scene (MainScene) played through the host as a player plays it.</summary>
+/// <summary>The game scene (MainScene) played through the host as a player plays it.</summary>
 public class GameJobsTests
 {
     const string Play = "tap btnPlay\nwait 2";
@@ -56,7 +56,7 @@ public class GameJobsTests
     }
 
     [Fact]
-    public void Job08_ALevelOpensWithItsRuleCounterBoardAndTheTutorial()
+    public void ALevelOpensWithItsRuleCounterBoardAndTheTutorial()
     {
         var s = Screens(Session.Fresh(Play, "show", "tap pTutorial/btnHelp", "wait 1", "show"));
         var add = Screens(Session.Run(At(4), Play, "show"))[0];
@@ -75,7 +75,7 @@ public class GameJobsTests
     }
 
     [Fact]
-    public void Job09_TapsMoveSticksAsTheRuleAllowsAndAMoveLevelLocksAtItsLimit()
+    public void TapsMoveSticksAsTheRuleAllowsAndAMoveLevelLocksAtItsLimit()
     {
         var s = Screens(Session.Fresh(Play, "tap " + A + "pCenter", "wait 1",
             "tap " + A + "pTop", "wait 1", "show",   // a second stick while one is held: the rule refuses
@@ -93,7 +93,7 @@ public class GameJobsTests
     }
 
     [Fact]
-    public void Job10_WinShowsThePanelSavesTheNextLevelAndReportsTheScore()
+    public void WinShowsThePanelSavesTheNextLevelAndReportsTheScore()
     {
         string prefs = Session.NewPrefs();
         string output = Session.Run(prefs, Play, SolveLevel1, "show",
@@ -107,7 +107,7 @@ public class GameJobsTests
     }
 
     [Fact]
-    public void Job11_WinPanelNextReplayHomeAndShare()
+    public void WinPanelNextReplayHomeAndShare()
     {
         string next = Session.Fresh(Play, SolveLevel1, "tap pWin/pContain/btnShare", "wait 1",
             "tap pWin/pContain/btnPlay", "wait 2", "show");
@@ -131,7 +131,7 @@ public class GameJobsTests
     }
 
     [Fact]
-    public void Job12_ResetPutsTheSticksStockAndCounterBack()
+    public void ResetPutsTheSticksStockAndCounterBack()
     {
         // Level 3 "8-1=8", remove 1.
         var s = Screens(Session.Run(At(3), Play, "tap " + B + "pTop", "wait 1", "show", "tap btnReset", "wait 1", "show"));
@@ -151,7 +151,7 @@ public class GameJobsTests
     [InlineData(1, "fail Use all moves.|fail Correct Equation.")]
     [InlineData(5, "fail Use all moves.|fail Make 2 squares (You have 5).|done All matches must be part of squares.")]
     [InlineData(9, "fail Use all moves.|fail Make 4 triangles (You have 5).|done All matches must be part of triangles.")]
-    public void Job13_HelpListsTheChecksWithDoneOrFailIcons(int level, string expected)
+    public void HelpListsTheChecksWithDoneOrFailIcons(int level, string expected)
     {
         var s = Screens(Session.Run(At(level), Play, "tap btnHelp", "wait 1", "show"))[0];
 
@@ -162,7 +162,7 @@ public class GameJobsTests
     }
 
     [Fact]
-    public void Job14_HintSpendsAndSavesOneAndDrawsTheSolution_OrOpensTheShopWithNone()
+    public void HintSpendsAndSavesOneAndDrawsTheSolution_OrOpensTheShopWithNone()
     {
         string prefs = At(1);
         var s = Screens(Session.Run(prefs, Play, "tap btnHint", "wait 1", "show"))[0];
@@ -177,7 +177,7 @@ public class GameJobsTests
     }
 
     [Fact]
-    public void Job15_VideoSpendsOneViewForTwoHintsAndHidesAtZero()
+    public void VideoSpendsOneViewForTwoHintsAndHidesAtZero()
     {
         string prefs = At(1);
         var s = Screens(Session.Run(prefs, Play, "tap btnVideo", "wait 4", "show"))[0];
@@ -192,7 +192,7 @@ public class GameJobsTests
     }
 
     [Fact]
-    public void Job16_AskSharesAScreenshot()
+    public void AskSharesAScreenshot()
     {
         string prefs = At(1);
         string output = Session.Run(prefs, Play, "tap btnAsk", "wait 1");
@@ -202,7 +202,7 @@ public class GameJobsTests
     }
 
     [Fact]
-    public void Job17_SoundTurnsOffAndOnAndIsKeptAcrossRestarts()
+    public void SoundTurnsOffAndOnAndIsKeptAcrossRestarts()
     {
         string prefs = At(1);
         Session.Run(prefs, Play, "tap btnSound");
@@ -216,7 +216,7 @@ public class GameJobsTests
     }
 
     [Fact]
-    public void Job18_BackReturnsToTheMenu()
+    public void BackReturnsToTheMenu()
     {
         var s = Screens(Session.Run(At(1), Play, "tap btnBack", "wait 1", "show"))[0];
 

@@ -5,7 +5,7 @@ using System.IO;
 using System.Text.RegularExpressions;
 using Xunit;
 
-/// <summary>Jobs 1–7 and 19, played from the start as a player does (host sessions).</summary>
+/// <summary>The menu, the shop and the rate prompt, played from the start as a player does (host sessions).</summary>
 public class MenuShopTests
 {
     const string AppUrl = "https://example.com/matchstick/app";
@@ -37,7 +37,7 @@ public class MenuShopTests
     }
 
     [Fact]
-    public void Job1_StartSetsUpAdsPurchasesSignInAndTheReminder()
+    public void StartSetsUpAdsPurchasesSignInAndTheReminder()
     {
         DateTime before = DateTime.Now.AddDays(1).AddMinutes(-1);
         string output = Session.Fresh();
@@ -54,7 +54,7 @@ public class MenuShopTests
     }
 
     [Fact]
-    public void Job2_PlayOpensTheSavedLevel()
+    public void PlayOpensTheSavedLevel()
     {
         string output = Session.Run(PrefsWith("{\"PLAY_PREF_CURRENT_LEVEL\": \"i8\"}"), "tap btnPlay", "wait 2", "show");
 
@@ -64,7 +64,7 @@ public class MenuShopTests
     }
 
     [Fact]
-    public void Job3_InfoPanelOpensTheLinksStartsTheDonationAndCloses()
+    public void InfoPanelOpensTheLinksStartsTheDonationAndCloses()
     {
         string output = Session.Fresh("tap btnInfo", "wait 1", "tap btnFacebook", "tap btnMore", "tap btnFeedback",
             "tap btnDonate", "tap pInfo/pContain/btnPlay", "show");
@@ -76,13 +76,13 @@ public class MenuShopTests
     }
 
     [Fact]
-    public void Job4_RateOpensTheAppsStorePage()
+    public void RateOpensTheAppsStorePage()
     {
         Assert.Contains("[open url] " + AppUrl, Session.Fresh("tap btnRate"));
     }
 
     [Fact]
-    public void Job5_LeaderboardShowsTheScoreAWinReported()
+    public void LeaderboardShowsTheScoreAWinReported()
     {
         string output = Session.Fresh("tap btnLeader", "tap btnPlay", "wait 2", "tap pVeA/num(Clone)/numX/pCenter", "wait 1",
             "tap pVeA/num(Clone)/numX/pRightTop", "wait 3", "tap btnHome", "wait 1", "tap btnLeader");
@@ -91,7 +91,7 @@ public class MenuShopTests
     }
 
     [Fact]
-    public void Job6_ShareHandsTheTextAndTheAppsUrlToTheShareSheet()
+    public void ShareHandsTheTextAndTheAppsUrlToTheShareSheet()
     {
         string output = Session.Fresh("tap btnShare");
 
@@ -101,7 +101,7 @@ public class MenuShopTests
     }
 
     [Fact]
-    public void Job7_ShopPurchasesStartAndEndUnpaid()
+    public void ShopPurchasesStartAndEndUnpaid()
     {
         string prefs = Session.NewPrefs();
         string output = Session.Run(prefs, "tap btnShop", "wait 1", "show", "tap btnBuy", "tap btnBuyBig", "tap btnNoAds",
@@ -118,7 +118,7 @@ public class MenuShopTests
     }
 
     [Fact]
-    public void Job7_ShopVideoAndShareGiveHintsAndStartTheirCountdowns()
+    public void ShopVideoAndShareGiveHintsAndStartTheirCountdowns()
     {
         // The last video of the allowance: the count drops to 0 and the countdown takes the button.
         string prefs = PrefsWith("{\"NUM_VIDEO\": \"i1\"}");
@@ -163,12 +163,12 @@ public class MenuShopTests
         Assert.DoesNotContain("TIME_SHARE", Session.Prefs(prefs));
     }
 
-    /// <summary>Job 19: 30 level loads; at 35 % a chance, all 30 missing the prompt would happen about twice in a million runs.</summary>
+    /// <summary>30 level loads; at 35 % a chance, all 30 missing the prompt would happen about twice in a million runs.</summary>
     [Theory]
     [InlineData(6, true, true)]
     [InlineData(5, true, false)]
     [InlineData(6, false, false)]
-    public void Job19_PastLevelFiveAndOnlineALevelLoadSometimesAsksForARating(int level, bool online, bool asks)
+    public void PastLevelFiveAndOnlineALevelLoadSometimesAsksForARating(int level, bool online, bool asks)
     {
         var commands = new List<string> { online ? "online" : "offline" };
         for (int i = 0; i < 30; i++) commands.AddRange(new[] { "tap btnPlay", "wait 1", "show", "tap btnBack", "wait 1" });

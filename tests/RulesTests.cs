@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules jobs 8–14 rest on, checked in-process on boards put on the map.</summary>
+/// <summary>The rules of the game scene's moves, win, reset, help and hint, checked in-process on boards put on the map.</summary>
 public class RulesTests
 {
     const string Full2x2 = "1,1,1,1,1,1,1,1,1,1,1,1", FullTriangle = "1,1,1,1,1,1,1,1,1,1,1";

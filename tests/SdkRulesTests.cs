@@ -5,7 +5,7 @@ using UnityEngine.Purchasing;
 using Xunit;
 
 /// <summary>
-/// The rules jobs 7 and 10 rest on, in the game started in this process: completed purchases and rewards, the
+/// The rules the shop and the win rest on, in the game started in this process: completed purchases and rewards, the
 /// video allowance, the shop's countdowns, the ad networks' order and the remove-ads check, the win's chances.
 /// </summary>
 public class SdkRulesTests

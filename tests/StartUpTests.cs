@@ -2,7 +2,7 @@ using SDK;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Job 1: the start-up, on fresh prefs and on a prefs folder that holds a game.</summary>
+/// <summary>The start-up, on fresh prefs and on a prefs folder that holds a game.</summary>
 public class StartUpTests
 {
     [Fact]
